@@ -119,6 +119,7 @@ public static class Scene
         video.urlPath = "http://www.obnetia.com/proyectos/weldelix/video1.mp4";
         video.fileName = "video1.mp4";
         Btn("canvas_menu/videos/video1/videoPressed", video, "videoPressed");
+        Go("canvas_menu/videos/video1/cargando").SetActive(false);
 
         var login = Add<WeldelixMain>("canvas_menu/login");
         Btn("canvas_menu/login/setName", login, "setName", Add<Text>("canvas_menu/login/nombre"));

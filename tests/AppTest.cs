@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.IO;
 using System.Net;
 using System.Net.Http;
@@ -61,6 +62,15 @@ public abstract class AppTest : IDisposable
         server = SigninServer.Start(0, folder);
         HttpClient.DefaultProxy = new WebProxy("http://" + server.LocalEndpoint);
         return folder;
+    }
+
+    /// <summary>Sets a countdown in the config panel and saves it.</summary>
+    protected string ConfigureCountdown(params string[] values)
+    {
+        var fields = new[] { "tiempo_preparacion", "tiempo_ronda", "num_rondas", "rest_rondas", "num_ciclos", "rest_ciclos" };
+        return Run(new[] { "click " + Crono + "b_config", "click " + Crono + "panel_config/ui_config_tipo_crono/b_config_tipo" }
+            .Concat(fields.Select((f, i) => "type " + Crono + "panel_config/ui_config_" + f + " " + values[i]))
+            .Append("click " + Crono + "panel_config/guardar").ToArray());
     }
 
     protected static T Get<T>(string path) => Scene.Find(path).GetComponent<T>();

@@ -96,14 +96,6 @@ public class JobTests : AppTest
         Assert.Equal("clip_finish", Timer.as_voces.clip.name);
     }
 
-    protected string ConfigureCountdown(params string[] values)
-    {
-        var fields = new[] { "tiempo_preparacion", "tiempo_ronda", "num_rondas", "rest_rondas", "num_ciclos", "rest_ciclos" };
-        return Run(new[] { "click " + Crono + "b_config", "click " + Crono + "panel_config/ui_config_tipo_crono/b_config_tipo" }
-            .Concat(fields.Select((f, i) => "type " + Crono + "panel_config/ui_config_" + f + " " + values[i]))
-            .Append("click " + Crono + "panel_config/guardar").ToArray());
-    }
-
     [Fact]
     public void Benchmark_SetsUpWorkoutAndStoresANewRecord()
     {

@@ -1,5 +1,5 @@
 // Plain stand-in for Unity's ads service (not the service): initialised and ready; an ad shown is
-// printed and ends with the result set here.
+// printed and ends in the next frame with the result set here.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -25,7 +25,18 @@ namespace UnityEngine.Advertisements
         public static void Show(string placementId, ShowOptions showOptions)
         {
             Console.WriteLine("Ad shown: " + placementId);
-            showOptions?.resultCallback?.Invoke(result);
+            var ended = result;
+            showing += () => showOptions?.resultCallback?.Invoke(ended);
+        }
+
+        internal static Action showing;
+
+        /// <summary>Ends the ads shown since the last frame.</summary>
+        internal static void End()
+        {
+            var ads = showing;
+            showing = null;
+            ads?.Invoke();
         }
     }
 }

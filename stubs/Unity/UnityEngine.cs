@@ -452,6 +452,7 @@ namespace UnityEngine
         {
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
+            Run(() => { Advertisements.Advertisement.End(); return true; });
             foreach (var b in Active().Where(b => !b.started))
             {
                 if (!b.gameObject.activeInHierarchy) continue;
@@ -513,6 +514,7 @@ namespace UnityEngine
             Resources.Clear();
             GUI.pressed = null;
             Time.time = 0;
+            Advertisements.Advertisement.showing = null;
         }
     }
 }
