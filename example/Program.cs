@@ -77,7 +77,7 @@ public static class Program
                 Text x => " \"" + x.text + "\"",
                 InputField x => " [input \"" + x.text + "\"]",
                 Image x => " [sprite " + x.sprite + "]",
-                Animator x => " [animator " + x.state + " " + x.normalizedTime.ToString("0.##", CultureInfo.InvariantCulture) + "]",
+                Animator x => " [animator " + x.state + "@" + x.normalizedTime.ToString("0.##", CultureInfo.InvariantCulture) + "]",
                 AudioSource x => " [audio " + x.clip + (x.isPlaying ? " playing" : "") + (x.mute ? " muted" : "") + "]",
                 Button x => x.interactable ? " [button]" : " [button, not interactable]",
                 MonoBehaviour x => " <" + x.GetType().Name + ">",

@@ -35,24 +35,25 @@ public static class Scene
         foreach (var b in new[] { "b_en", "b_es", "b_eu" }) Btn("canvas_idioma/" + b, idioma, b);
 
         const string menu = "canvas_menu/p_Menu Principal";
+        const string timer = "canvas_menu/cronometro/";
         var crono = Add<main_cronometro>("canvas_menu/cronometro");
         Add<Animator>("canvas_menu/cronometro");
         Add<Animator>("canvas_menu/b-atras/grafico");
         crono.ui_b_atras = Add<Animator>("canvas_menu/b-atras").gameObject;
         crono.ui_b_menu = Add<Animator>("canvas_menu/b-menu").gameObject;
         Btn(menu + "/b_crono_libre", crono, "b_crono_libre", Self);
-        foreach (var b in new[] { "b_play", "b_reiniciar", "b_audio" }) Btn("canvas_menu/cronometro/" + b, crono, b);
-        Btn("canvas_menu/cronometro/b_atras", crono, "b_atras", Self);
-        crono.b_config = Btn("canvas_menu/cronometro/b_config", crono, "b_config_panel", true);
-        const string config = "canvas_menu/cronometro/panel_config/";
+        foreach (var b in new[] { "b_play", "b_reiniciar", "b_audio" }) Btn(timer + b, crono, b);
+        Btn(timer + "b_atras", crono, "b_atras", Self);
+        crono.b_config = Btn(timer + "b_config", crono, "b_config_panel", true);
+        const string config = timer + "panel_config/";
         Btn(config + "ui_config_tipo_crono/b_config_tipo", crono, "b_config_tipo", Self);
         foreach (var f in new[] { "tiempo_preparacion", "tiempo_ronda", "num_rondas", "rest_rondas", "num_ciclos", "rest_ciclos" })
             Go(config + "ui_config_" + f);
         Btn(config + "guardar", crono, "b_config_panel", false);
-        var record = Go("canvas_menu/cronometro/panel_record");
-        foreach (var f in new[] { "benchmark", "anterior", "nuevo" }) Go("canvas_menu/cronometro/panel_record/ui_record_" + f);
-        Btn("canvas_menu/cronometro/panel_record/b_guardar_record", crono, "b_guardar_record").onClick.AddPersistentListener(record, "SetActive", false);
-        Btn("canvas_menu/cronometro/panel_record/no", record, "SetActive", false);
+        var record = Go(timer + "panel_record");
+        foreach (var f in new[] { "benchmark", "anterior", "nuevo" }) Go(timer + "panel_record/ui_record_" + f);
+        Btn(timer + "panel_record/b_guardar_record", crono, "b_guardar_record").onClick.AddPersistentListener(record, "SetActive", false);
+        Btn(timer + "panel_record/no", record, "SetActive", false);
         record.SetActive(false);
         crono.tiempo_preparacion = 3;
         crono.tiempo_cuanta_atras = 60;
