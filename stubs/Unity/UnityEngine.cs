@@ -89,16 +89,9 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
-        /// <summary>Finds an active object by name, or by a path of names from a root.</summary>
+        /// <summary>Finds an active object by name.</summary>
         public static GameObject Find(string name)
         {
-            if (name.Contains('/'))
-            {
-                var parts = name.Split('/');
-                Transform t = roots.FirstOrDefault(r => r.name == parts[0])?.transform;
-                for (int i = 1; i < parts.Length && t != null; i++) t = t.FindChild(parts[i]);
-                return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
-            }
             foreach (var r in roots.ToArray())
             {
                 var found = Search(r.transform, name);
