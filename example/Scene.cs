@@ -67,6 +67,7 @@ public static class Scene
             Btn("canvas_menu/benchmarks/p_benchmark" + n + "/comenzar", crono, "b_benchmark_comenzar", Self);
             return Add<Text>("canvas_menu/benchmarks/p_benchmark" + n + "/comenzar");
         }).ToArray();
+        idioma.nota_videos = Benchmarks.Select(n => Add<Text>("canvas_menu/benchmarks/p_benchmark" + n + "/nota_video")).ToArray();
 
         var records = Add<main_records>("canvas_menu/records");
         records.benchmarks = Benchmarks;

@@ -20,6 +20,7 @@ public class JobTests : AppTest
         Run("wait 0.2");
         Assert.True(Active("canvas_menu"));
         Assert.Equal("Entrenamiento", Text("idioma/menu_titulo"));
+        Assert.Equal("Mira el vídeo antes de empezar.", Text("canvas_menu/benchmarks/p_benchmarkCINDY/nota_video"));
         var labels = Scene.Find("idioma").transform;
         Assert.All(Enumerable.Range(0, labels.childCount).Select(labels.GetChild).Where(t => t.name != "crono_ejercicio"),
             t => Assert.NotEqual("", t.GetComponent<Text>().text));
