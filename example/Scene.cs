@@ -61,13 +61,14 @@ public static class Scene
         crono.tiempo_descanso_ronda = 10;
         crono.tiempo_descanso_ciclo = 20;
 
+        const string bench = "canvas_menu/benchmarks/p_benchmark";
         idioma.b_comenzar = Benchmarks.Select(n =>
         {
-            Add<Animator>("canvas_menu/benchmarks/p_benchmark" + n);
-            Btn("canvas_menu/benchmarks/p_benchmark" + n + "/comenzar", crono, "b_benchmark_comenzar", Self);
-            return Add<Text>("canvas_menu/benchmarks/p_benchmark" + n + "/comenzar");
+            Add<Animator>(bench + n);
+            Btn(bench + n + "/comenzar", crono, "b_benchmark_comenzar", Self);
+            return Add<Text>(bench + n + "/comenzar");
         }).ToArray();
-        idioma.nota_videos = Benchmarks.Select(n => Add<Text>("canvas_menu/benchmarks/p_benchmark" + n + "/nota_video")).ToArray();
+        idioma.nota_videos = Benchmarks.Select(n => Add<Text>(bench + n + "/nota_video")).ToArray();
 
         var records = Add<main_records>("canvas_menu/records");
         records.benchmarks = Benchmarks;
