@@ -10,14 +10,15 @@ public class clock : MonoBehaviour {
     private System.DateTime dt;
 
     public void Update() {
-        int d = System.DateTime.Now.Day;
-        int m = System.DateTime.Now.Month;
-        int y = System.DateTime.Now.Year;
+        dt = System.DateTime.Now;
+        int d = dt.Day;
+        int m = dt.Month;
+        int y = dt.Year;
 
-        // Each DateTime.Now read is separate, so hour and minute may straddle a rollover.
-        int h = System.DateTime.Now.Hour;
-        int min = System.DateTime.Now.Minute;
-        int s = System.DateTime.Now.Second;
+        // One read of the time, so hour and minute belong together.
+        int h = dt.Hour;
+        int min = dt.Minute;
+        int s = dt.Second;
 
         // Only minutes are padded: 9:05, not 09:05.
         if (min < 10) {
