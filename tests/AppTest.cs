@@ -34,6 +34,7 @@ public abstract class AppTest : IDisposable
     public void Dispose()
     {
         server?.Stop();
+        Environment.SetEnvironmentVariable("SSL_CERT_FILE", null);
         Directory.Delete(dir, true);
     }
 
@@ -55,12 +56,13 @@ public abstract class AppTest : IDisposable
         return output.ToString().Substring(mark);
     }
 
-    /// <summary>Starts the sign-in and download stand-in on a free loopback port, as the proxy.</summary>
+    /// <summary>Starts the sign-in and download stand-in on a free loopback port, as the proxy whose root the device trusts.</summary>
     protected string StartServer()
     {
         var folder = Directory.CreateDirectory(Path.Combine(dir, "server")).FullName;
         server = SigninServer.Start(0, folder);
         HttpClient.DefaultProxy = new WebProxy("http://" + server.LocalEndpoint);
+        Environment.SetEnvironmentVariable("SSL_CERT_FILE", Path.Combine(folder, "ca.pem"));
         return folder;
     }
 

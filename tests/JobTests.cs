@@ -230,11 +230,17 @@ public class JobTests : AppTest
         var folder = StartServer();
         Start();
         Assert.Equal("aparecer", Get<Animator>("canvas_menu/login/ventanaLogin").state);
-        Run("type canvas_menu/login/nombre Ana & Jon's", "click canvas_menu/login/setName", "type canvas_menu/login/edad 30",
+        var sent = Run("type canvas_menu/login/nombre Ana & Jon's", "click canvas_menu/login/setName", "type canvas_menu/login/edad 30",
             "click canvas_menu/login/setEdad", "click canvas_menu/login/setGenero/mujer", "click canvas_menu/login/setForma/buena",
             "click canvas_menu/login/setNivel/avanzado", "click canvas_menu/login/saveUserValues", "wait 1.1");
         Assert.Equal("Ana & Jon's\t30\tmujer\tbuena\tavanzado\n", File.ReadAllText(Path.Combine(folder, "signins.txt")));
+        Assert.Contains("https://", sent);
+        Assert.DoesNotContain("Not saved", sent);
+
+        Start();
         Assert.Equal("Ana & Jon's", PlayerPrefs.GetString("username"));
+        Assert.Equal("aparecer", Get<Animator>("canvas_menu/login/ventanaInicio").state);
+        Assert.Equal("", Get<Animator>("canvas_menu/login/ventanaLogin").state);
     }
 
     [Fact]

@@ -48,12 +48,13 @@ public class TimerRules : AppTest
         .Select(f => Text(Crono + "panel_config/ui_config_" + f)));
 
     [Fact]
-    public void Config_NonNumericFieldStopsTheSave()
+    public void Config_AnEmptyOrNonNumericFieldKeepsItsValueAndTheRestAreSaved()
     {
         Start();
-        Assert.Contains("FormatException", ConfigureCountdown("5", "40", "x", "15", "2", "30"));
-        Assert.False(PlayerPrefs.HasKey("crono_tiempo_preparacion"));
-        Assert.True(Active(Crono + "panel_config"));
+        Assert.DoesNotContain("Exception", ConfigureCountdown("5", "40", "x", "", "2", "30"));
+        Assert.Equal((5, 1, 10, 2), (PlayerPrefs.GetInt("crono_tiempo_preparacion"), PlayerPrefs.GetInt("crono_rondas"),
+            PlayerPrefs.GetInt("crono_tiempo_descanso_ronda"), PlayerPrefs.GetInt("crono_ciclos")));
+        Assert.False(Active(Crono + "panel_config"));
     }
 
     [Fact]

@@ -18,11 +18,13 @@ public class WeldelixMain: MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        PlayerPrefs.SetString( "username", string.Empty );
-        PlayerPrefs.SetString("userage", string.Empty);
-        PlayerPrefs.SetString("usergenre", string.Empty);
-        PlayerPrefs.SetString("userform", string.Empty);
-        PlayerPrefs.SetString("userlevel", string.Empty);
+        if (!PlayerPrefs.HasKey("username")) {
+            PlayerPrefs.SetString( "username", string.Empty );
+            PlayerPrefs.SetString("userage", string.Empty);
+            PlayerPrefs.SetString("usergenre", string.Empty);
+            PlayerPrefs.SetString("userform", string.Empty);
+            PlayerPrefs.SetString("userlevel", string.Empty);
+        }
 
         nombreUsuario = PlayerPrefs.GetString("username");
 
@@ -94,13 +96,18 @@ public class WeldelixMain: MonoBehaviour
 
     IEnumerator saveUser() {
 
-        string lag = "http://www.obnetia.com/proyectos/weldelix/signin.php?nombre='"+ escapar(nombreUsuario) +"'&edad='" + escapar(edadUsuario) + "'&genero='" + escapar(generoUsuario) + "'&forma='" + escapar(formaUsuario) + "'&nivel='" + escapar(nivelUsuario) + "'";
+        string lag = "https://www.obnetia.com/proyectos/weldelix/signin.php?nombre='"+ escapar(nombreUsuario) +"'&edad='" + escapar(edadUsuario) + "'&genero='" + escapar(generoUsuario) + "'&forma='" + escapar(formaUsuario) + "'&nivel='" + escapar(nivelUsuario) + "'";
 
         Debug.Log(lag);
 
         WWW w = new WWW(lag);
 
         yield return w;
+
+        if (!string.IsNullOrEmpty(w.error)) {
+            Debug.LogError("Not saved: " + w.error);
+            yield break;
+        }
 
         yield return new WaitForSeconds(1.0f);
 

@@ -301,9 +301,9 @@ public class main_cronometro : MonoBehaviour {
 	void pintar_ronda_ciclo()
 	{
 		// Fraction left, from 1 at the start to 0 when used up. It shows as 1 minus that, so the
-		// bar fills up over time. A zero total divides by zero.
-		float norm_ronda = (float)rondas_aux/(float)rondas;
-		float norm_ciclo = (float)ciclos_aux/(float)ciclos;
+		// bar fills up over time. A zero total, as count-up benchmarks set, counts as nothing used.
+		float norm_ronda = rondas == 0 ? 1 : (float)rondas_aux/(float)rondas;
+		float norm_ciclo = ciclos == 0 ? 1 : (float)ciclos_aux/(float)ciclos;
 
 
 		anim_ronda.Play("play", 0, 1-norm_ronda);
@@ -351,8 +351,8 @@ public class main_cronometro : MonoBehaviour {
 
 
 		// Fraction of the current segment left. In free mode time grows past tiempo_cuanta_atras,
-		// so the value goes above 1.
-		float normTime = time/tiempo_cuanta_atras;
+		// so the value goes above 1. Count-up benchmarks set no length, so their bar stays at 0.
+		float normTime = tiempo_cuanta_atras == 0 ? 0 : time/tiempo_cuanta_atras;
 
 		if (estado == "preparacion")
 		{
@@ -417,6 +417,9 @@ public class main_cronometro : MonoBehaviour {
 		timerOn = false;
 		//audio parado
 		audio.Pause ();
+
+		Screen.sleepTimeout = SleepTimeout.SystemSetting;
+		ui_text_estado2.text = script_idioma.obj_lang ["crono_estado_pausa"].str;
 
 		//cambio de boton pausa->play
 		boton_playpause.sprite = sprite_play;
@@ -650,6 +653,7 @@ public class main_cronometro : MonoBehaviour {
 		timerOn = false;
 		audio.Pause();
 		boton_playpause.sprite = sprite_play;
+		Screen.sleepTimeout = SleepTimeout.SystemSetting;
 
 		Start ();
 
@@ -798,16 +802,16 @@ public class main_cronometro : MonoBehaviour {
 			PlayerPrefs.SetString ("crono_tipo", "LIBRE");
 		}
 		
-		// int.Parse throws on empty or non-numeric text, and then nothing further is saved.
-		tiempo_preparacion = int.Parse (ui_config_tiempo_preparacion.GetComponent<InputField> ().text);
+		// An empty or non-numeric field keeps its current value, and the rest are still saved.
+		tiempo_preparacion = leer_campo (ui_config_tiempo_preparacion.GetComponent<InputField> (), tiempo_preparacion);
 
-		tiempo_cuanta_atras = int.Parse (ui_config_tiempo_ronda.GetComponent<InputField> ().text);
+		tiempo_cuanta_atras = leer_campo (ui_config_tiempo_ronda.GetComponent<InputField> (), tiempo_cuanta_atras);
 		Debug.Log ("tiempo_cuanta_atras:"+tiempo_cuanta_atras);
-		rondas = int.Parse (ui_config_num_rondas.GetComponent<InputField> ().text);
-		tiempo_descanso_ronda = int.Parse (ui_config_rest_rondas.GetComponent<InputField> ().text);
+		rondas = leer_campo (ui_config_num_rondas.GetComponent<InputField> (), rondas);
+		tiempo_descanso_ronda = leer_campo (ui_config_rest_rondas.GetComponent<InputField> (), tiempo_descanso_ronda);
 
-		ciclos = int.Parse (ui_config_num_ciclos.GetComponent<InputField> ().text);
-		tiempo_descanso_ciclo = int.Parse (ui_config_rest_ciclos.GetComponent<InputField> ().text);
+		ciclos = leer_campo (ui_config_num_ciclos.GetComponent<InputField> (), ciclos);
+		tiempo_descanso_ciclo = leer_campo (ui_config_rest_ciclos.GetComponent<InputField> (), tiempo_descanso_ciclo);
 		
 		
 		
@@ -822,6 +826,12 @@ public class main_cronometro : MonoBehaviour {
 		
 		// Reloading sets the type field text and the labels again from the stored preferences.
 		cargar_config ();
+	}
+
+	int leer_campo(InputField campo, int actual)
+	{
+		int valor;
+		return int.TryParse (campo.text, out valor) ? valor : actual;
 	}
 
 	public void b_audio()

@@ -158,9 +158,8 @@ public class main_wod : MonoBehaviour {
             ordenados[z] = de.Key.ToString();
             z++;
         }
-        // Keys are sorted as strings and then reversed, so "newest first" holds only as far as the
-        // date text's string order follows the calendar.
-        Array.Sort(ordenados);
+        // Keys are sorted as the dates they name and then reversed, so the newest comes first.
+        Array.Sort(ordenados, (x, y) => DateTime.Parse(x).CompareTo(DateTime.Parse(y)));
         Array.Reverse(ordenados);
 
         for (int i = 0; i < ordenados.Length; i++) {

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Reflection;
+using System.Security.Cryptography.X509Certificates;
 using System.Text.Json;
 using System.Threading.Tasks;
 
@@ -385,7 +386,7 @@ namespace UnityEngine
         {
             try
             {
-                using var client = new HttpClient();
+                using var client = new HttpClient(new SocketsHttpHandler { SslOptions = { CertificateChainPolicy = DeviceTrust() } });
                 var response = await client.GetAsync(url);
                 bytes = await response.Content.ReadAsByteArrayAsync();
                 error = response.IsSuccessStatusCode ? string.Empty : (int)response.StatusCode + " " + response.ReasonPhrase;
@@ -395,6 +396,16 @@ namespace UnityEngine
                 bytes = new byte[0];
                 error = e.Message;
             }
+        }
+
+        /// <summary>The device's roots: the system's, or those in the file that SSL_CERT_FILE names.</summary>
+        static X509ChainPolicy DeviceTrust()
+        {
+            var file = Environment.GetEnvironmentVariable("SSL_CERT_FILE");
+            if (file == null) return null;
+            var policy = new X509ChainPolicy { TrustMode = X509ChainTrustMode.CustomRootTrust, RevocationMode = X509RevocationMode.NoCheck };
+            policy.CustomTrustStore.ImportFromPemFile(file);
+            return policy;
         }
 
         public bool isDone => download.IsCompleted;
