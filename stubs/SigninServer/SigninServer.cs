@@ -1,7 +1,8 @@
 // Plain stand-in for the app's sign-in and download server (not that server): a small HTTP proxy on
 // a loopback port. An HTTPS request (CONNECT) is answered over TLS with a certificate for its host,
-// signed by a root of its own that it writes to ca.pem in its folder. A request for signin.php has its five values decoded, printed and appended as one
-// line to signins.txt in its folder; any other path is served from that folder, or answered 404.
+// signed by a root of its own that it writes to ca.pem in its folder. A request for signin.php has
+// its five values decoded, printed and appended as one line to signins.txt in its folder; any other
+// path is served from that folder, or answered 404.
 using System;
 using System.IO;
 using System.Net;
@@ -52,18 +53,14 @@ public static class SigninServer
         using (client)
         {
             Stream stream = client.GetStream();
-            var reader = new StreamReader(stream);
-            var request = reader.ReadLine().Split(' ');
-            while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+            var request = ReadRequest(stream);
             if (request[0] == "CONNECT")
             {
                 stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n"));
                 var tls = new SslStream(stream);
                 tls.AuthenticateAsServer(CertificateFor(request[1].Split(':')[0], ca));
                 stream = tls;
-                reader = new StreamReader(stream);
-                request = reader.ReadLine().Split(' ');
-                while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+                request = ReadRequest(stream);
             }
             var uri = new Uri(new Uri("http://localhost/"), request[1]);
             var file = Path.Combine(folder, Path.GetFileName(uri.AbsolutePath));
@@ -87,6 +84,15 @@ public static class SigninServer
             stream.Write(head);
             stream.Write(body);
         }
+    }
+
+    /// <summary>Reads the request line and skips the headers.</summary>
+    static string[] ReadRequest(Stream stream)
+    {
+        var reader = new StreamReader(stream);
+        var request = reader.ReadLine().Split(' ');
+        while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+        return request;
     }
 
     static X509Certificate2 CertificateFor(string host, X509Certificate2 ca)
