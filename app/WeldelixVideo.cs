@@ -122,7 +122,6 @@ public class WeldelixVideo : MonoBehaviour {
 			File.WriteAllBytes (fullPath, www.bytes);
 			Debug.Log (fullPath);
 
-			string progress = "downloaded, unzipping...";
 			videoState = 2;
 
 			cortina.SetActive(false);

@@ -11,14 +11,9 @@ public class clock : MonoBehaviour {
 
     public void Update() {
         dt = System.DateTime.Now;
-        int d = dt.Day;
-        int m = dt.Month;
-        int y = dt.Year;
-
         // One read of the time, so hour and minute belong together.
         int h = dt.Hour;
         int min = dt.Minute;
-        int s = dt.Second;
 
         // Only minutes are padded: 9:05, not 09:05.
         if (min < 10) {

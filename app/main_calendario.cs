@@ -26,8 +26,6 @@ public class main_calendario : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-		string hoy = System.DateTime.Now.Date.ToString();
-		
 		Load();
 
 		foreach (DictionaryEntry d in h)

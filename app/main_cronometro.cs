@@ -302,8 +302,8 @@ public class main_cronometro : MonoBehaviour {
 	{
 		// Fraction left, from 1 at the start to 0 when used up. It shows as 1 minus that, so the
 		// bar fills up over time. A zero total, as count-up benchmarks set, counts as nothing used.
-		float norm_ronda = rondas == 0 ? 1 : (float)rondas_aux/(float)rondas;
-		float norm_ciclo = ciclos == 0 ? 1 : (float)ciclos_aux/(float)ciclos;
+		float norm_ronda = rondas == 0 ? 1 : (float)rondas_aux/rondas;
+		float norm_ciclo = ciclos == 0 ? 1 : (float)ciclos_aux/ciclos;
 
 
 		anim_ronda.Play("play", 0, 1-norm_ronda);
@@ -728,13 +728,13 @@ public class main_cronometro : MonoBehaviour {
 		if (!PlayerPrefs.HasKey ("crono_tipo") || PlayerPrefs.GetString ("crono_tipo") == "LIBRE") {
 			cuanta_atras = false;
 			
-			ui_config_tipo_crono.GetComponent<InputField> ().text = script_idioma.obj_lang ["crono_tipo_libre"].str;
+			ui_config_tipo_crono.text = script_idioma.obj_lang ["crono_tipo_libre"].str;
 
 			ui_text_ejercicio.text = script_idioma.obj_lang ["crono_tipo_libre"].str;
 		} else {
 			cuanta_atras = true;
 			
-			ui_config_tipo_crono.GetComponent<InputField> ().text = script_idioma.obj_lang ["crono_tipo_custom"].str;
+			ui_config_tipo_crono.text = script_idioma.obj_lang ["crono_tipo_custom"].str;
 
 			ui_text_ejercicio.text = script_idioma.obj_lang ["crono_tipo_custom"].str;
 		}
@@ -803,15 +803,15 @@ public class main_cronometro : MonoBehaviour {
 		}
 		
 		// An empty or non-numeric field keeps its current value, and the rest are still saved.
-		tiempo_preparacion = leer_campo (ui_config_tiempo_preparacion.GetComponent<InputField> (), tiempo_preparacion);
+		tiempo_preparacion = leer_campo (ui_config_tiempo_preparacion, tiempo_preparacion);
 
-		tiempo_cuanta_atras = leer_campo (ui_config_tiempo_ronda.GetComponent<InputField> (), tiempo_cuanta_atras);
+		tiempo_cuanta_atras = leer_campo (ui_config_tiempo_ronda, tiempo_cuanta_atras);
 		Debug.Log ("tiempo_cuanta_atras:"+tiempo_cuanta_atras);
-		rondas = leer_campo (ui_config_num_rondas.GetComponent<InputField> (), rondas);
-		tiempo_descanso_ronda = leer_campo (ui_config_rest_rondas.GetComponent<InputField> (), tiempo_descanso_ronda);
+		rondas = leer_campo (ui_config_num_rondas, rondas);
+		tiempo_descanso_ronda = leer_campo (ui_config_rest_rondas, tiempo_descanso_ronda);
 
-		ciclos = leer_campo (ui_config_num_ciclos.GetComponent<InputField> (), ciclos);
-		tiempo_descanso_ciclo = leer_campo (ui_config_rest_ciclos.GetComponent<InputField> (), tiempo_descanso_ciclo);
+		ciclos = leer_campo (ui_config_num_ciclos, ciclos);
+		tiempo_descanso_ciclo = leer_campo (ui_config_rest_ciclos, tiempo_descanso_ciclo);
 		
 		
 		

@@ -186,13 +186,9 @@ public class main_idioma : MonoBehaviour {
     	// The greeting template holds a _NOMBRE_ placeholder. It is replaced by the saved profile
     	// name, or by nothing when no name is saved, so the placeholder is never shown.
     	if(PlayerPrefs.HasKey("perfil_nombre")){
-			string q = obj_lang["menu_frase"].str;
-			string t = q.Replace("_NOMBRE_",PlayerPrefs.GetString("perfil_nombre"));
-    		menu_frase.text = t;
+    		menu_frase.text = obj_lang["menu_frase"].str.Replace("_NOMBRE_",PlayerPrefs.GetString("perfil_nombre"));
 		}else{
-        	string q = obj_lang["menu_frase"].str;
-			string t = q.Replace("_NOMBRE_", "");
-			menu_frase.text = t;
+			menu_frase.text = obj_lang["menu_frase"].str.Replace("_NOMBRE_", "");
     	}
 
     	menu_videos.text = obj_lang["menu_videos"].str;

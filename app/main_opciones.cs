@@ -48,7 +48,7 @@ public class main_opciones : MonoBehaviour {
 	void cerrar_panel(GameObject go){
 		int aparecerState = Animator.StringToHash("Base Layer.aparecer");
 		AnimatorStateInfo info = go.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0);
-		Debug.Log("fullPathHash:" + info.fullPathHash + "" + " aparecerState:" + aparecerState);
+		Debug.Log("fullPathHash:" + info.fullPathHash + " aparecerState:" + aparecerState);
 		if(info.fullPathHash == aparecerState) {
 			go.GetComponent<Animator>().Play("desaparecer");
 		}

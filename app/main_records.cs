@@ -93,7 +93,6 @@ public class main_records : MonoBehaviour {
         minutes = (int)time / 60;
         seconds = (int)time % 60;
         dec = (int)(time * 100) % 100;
-        string tiempo = string.Format("{0:00}:{1:00}:{2:00}", minutes, seconds, dec);
-        return tiempo;
+        return string.Format("{0:00}:{1:00}:{2:00}", minutes, seconds, dec);
     }
 }
