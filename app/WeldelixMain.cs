@@ -96,11 +96,11 @@ public class WeldelixMain: MonoBehaviour
 
     IEnumerator saveUser() {
 
-        string lag = "https://www.obnetia.com/proyectos/weldelix/signin.php?nombre='"+ escapar(nombreUsuario) +"'&edad='" + escapar(edadUsuario) + "'&genero='" + escapar(generoUsuario) + "'&forma='" + escapar(formaUsuario) + "'&nivel='" + escapar(nivelUsuario) + "'";
+        string url = "https://www.obnetia.com/proyectos/weldelix/signin.php?nombre='"+ escapar(nombreUsuario) +"'&edad='" + escapar(edadUsuario) + "'&genero='" + escapar(generoUsuario) + "'&forma='" + escapar(formaUsuario) + "'&nivel='" + escapar(nivelUsuario) + "'";
 
-        Debug.Log(lag);
+        Debug.Log(url);
 
-        WWW w = new WWW(lag);
+        WWW w = new WWW(url);
 
         yield return w;
 

@@ -18,37 +18,38 @@ public class main_calendario : MonoBehaviour {
 	public UnityEngine.UI.Text t2;
 	
 	/// <summary>
-	/// h holds the days loaded from disk; h2 holds the days that will be written back by Save.
+	/// dias_cargados holds the days loaded from disk; dias_a_guardar holds the days that will be
+	/// written back by Save.
 	/// </summary>
-	public Hashtable h = new Hashtable();
-	public Hashtable h2 = new Hashtable();
+	public Hashtable dias_cargados = new Hashtable();
+	public Hashtable dias_a_guardar = new Hashtable();
 	
 	// Use this for initialization
 	void Start () {
 
 		Load();
 
-		foreach (DictionaryEntry d in h)
+		foreach (DictionaryEntry d in dias_cargados)
 		{
 		    Debug.Log ("CALENDARIOO:"+d.Key.ToString());
 		}
 
 
 
-		// Only yesterday and earlier are drawn and carried into h2, and only as far back as
-		// arr_dias reaches. Older saved days drop out at the next Save.
+		// Only yesterday and earlier are drawn and carried into dias_a_guardar, and only as far back
+		// as arr_dias reaches. Older saved days drop out at the next Save.
 		for (int i = 0; i < arr_dias.Length; i++)
 		{
 			// Keys are DateTime.ToString() of a midnight date, so they depend on the device
 			// culture. Matching fails if the culture changes between runs.
 			string dia_actual = System.DateTime.Now.AddDays(-(i+1)).Date.ToString();
 
-			if (h.ContainsKey (dia_actual))
+			if (dias_cargados.ContainsKey (dia_actual))
 			{
 				// i counts back from yesterday, so i=0 fills the last cell.
 				arr_dias [arr_dias.Length-(i + 1)].GetComponent<UnityEngine.UI.Image> ().sprite = dia_on;
 
-				h2.Add(System.DateTime.Now.AddDays(-(i+1)).Date.ToString(),1);
+				dias_a_guardar.Add(System.DateTime.Now.AddDays(-(i+1)).Date.ToString(),1);
 			}
 			else
 			{
@@ -76,14 +77,14 @@ public class main_calendario : MonoBehaviour {
 
 		string hoy = System.DateTime.Now.Date.ToString();
 
-		if (h2.ContainsKey (hoy))
+		if (dias_a_guardar.ContainsKey (hoy))
 		{
 			Debug.Log("HOY EXISTE");
 		}
 		else 
 		{
-			// Today is kept only in h2, so it is not drawn until a later run.
-			h2.Add (hoy, 1);
+			// Today is kept only in dias_a_guardar, so it is not drawn until a later run.
+			dias_a_guardar.Add (hoy, 1);
 
 		}
 
@@ -92,9 +93,10 @@ public class main_calendario : MonoBehaviour {
 
 	public void Save () {
 		Debug.Log("Application.persistentDataPath:" + Application.persistentDataPath);
-		// File.CreateText overwrites the file, so h2 has to hold every day that should survive.
+		// File.CreateText overwrites the file, so dias_a_guardar has to hold every day that should
+		// survive.
 		StreamWriter file = File.CreateText(Application.persistentDataPath + "/progreso.txt");
-		foreach (DictionaryEntry d in h2)
+		foreach (DictionaryEntry d in dias_a_guardar)
 		{
 			file.WriteLine(d.Key.ToString());
 		}
@@ -114,7 +116,7 @@ public class main_calendario : MonoBehaviour {
 					cargado.Add (linea, 1);
 				}
 			}
-			h = cargado;
+			dias_cargados = cargado;
 		}
 	}
 }

@@ -111,7 +111,7 @@ public class main_idioma : MonoBehaviour {
 	    	// one is chosen.
 	    	obj_lang = obj_en; //lo muestra en ingles
 
-        	// On first run the main menu stays off until seleccion_idioma1 turns it back on.
+        	// On first run the main menu stays off until seleccion_idioma turns it back on.
         	canvas_menu.SetActive(false);//seleccion de idioma la primera vez
         	canvas_idioma.SetActive(true);//seleccion de idioma la primera vez
 		}
@@ -145,7 +145,7 @@ public class main_idioma : MonoBehaviour {
 		pintar_textos_idioma();
 
 		// The menu is shown after a delay; this method never deactivates canvas_idioma.
-		StartCoroutine(seleccion_idioma1());
+		StartCoroutine(seleccion_idioma());
 		
 	}
 	
@@ -154,7 +154,7 @@ public class main_idioma : MonoBehaviour {
 		obj_lang = obj_es;
 		pintar_textos_idioma();
 
-		StartCoroutine(seleccion_idioma1());
+		StartCoroutine(seleccion_idioma());
 	}
 
 	public void b_eu(){
@@ -162,14 +162,14 @@ public class main_idioma : MonoBehaviour {
 		obj_lang = obj_eu;
 		pintar_textos_idioma();
 
-		StartCoroutine(seleccion_idioma1());
+		StartCoroutine(seleccion_idioma());
 	}
 
 
 	/// <summary>
 	/// Waits one second, then activates the main menu.
 	/// </summary>
-	IEnumerator seleccion_idioma1(){
+	IEnumerator seleccion_idioma(){
 		yield return new WaitForSeconds(1f);
 		canvas_menu.SetActive(true);//seleccion de idioma la primera vez
 	}

@@ -14,7 +14,7 @@ public class main_wod : MonoBehaviour {
 
     public GameObject popup_opciones;
 
-    public Hashtable h = new Hashtable();
+    public Hashtable wods = new Hashtable();
 
     private void Start() {
         Debug.Log("Application.persistentDataPath:" + Application.persistentDataPath);
@@ -25,8 +25,8 @@ public class main_wod : MonoBehaviour {
         pintar_wod_guardados();
     }
     public void b_ver_wod(string key) {
-        Debug.Log("b_ver_wod:" + key + " value:" + h[key]);
-        string value = (string)h[key];
+        Debug.Log("b_ver_wod:" + key + " value:" + wods[key]);
+        string value = (string)wods[key];
         // Exercises are stored comma-joined, so a name containing a comma would come back as two
         // entries.
         string[] parts = value.Split(',');
@@ -49,8 +49,8 @@ public class main_wod : MonoBehaviour {
         popup_opciones.GetComponent<Animator>().Play("repeticiones");
     }
     public void b_ver_wod2(string key) {
-        Debug.Log("b_ver_wod2:" + key + " value:" + h[key]);
-        string value = (string)h[key];
+        Debug.Log("b_ver_wod2:" + key + " value:" + wods[key]);
+        string value = (string)wods[key];
         string[] parts = value.Split(',');
         foreach (Transform child in contenedor_popup.transform) {
             Destroy(child.gameObject);
@@ -91,12 +91,12 @@ public class main_wod : MonoBehaviour {
         // is at most one workout per day and saving again the same day replaces it.
         string hoy = DateTime.Now.Date.ToString();
         script_calendario.marcar_hoy();
-        if (h.ContainsKey(hoy)) {
+        if (wods.ContainsKey(hoy)) {
             Debug.Log("HOY EXISTE");
-            h.Remove(hoy);
-            h.Add(hoy, ejercicios);
+            wods.Remove(hoy);
+            wods.Add(hoy, ejercicios);
         } else {
-            h.Add(hoy, ejercicios);
+            wods.Add(hoy, ejercicios);
         }
         Save();
         pintar_wod_guardados();
@@ -108,8 +108,8 @@ public class main_wod : MonoBehaviour {
         FileStream file = File.Create(Application.persistentDataPath + "/wod.txt"); //you can call it anything you want
         BinaryWriter bw = new BinaryWriter(file);
         // The entry count goes first so Load knows how many key/value pairs follow.
-        bw.Write(h.Count);
-        foreach (DictionaryEntry de in h) {
+        bw.Write(wods.Count);
+        foreach (DictionaryEntry de in wods) {
             bw.Write(de.Key.ToString());
             bw.Write(de.Value == null ? string.Empty : de.Value.ToString());
         }
@@ -130,9 +130,9 @@ public class main_wod : MonoBehaviour {
                     string value = br.ReadString();
                     loaded[key] = value;
                 }
-                // The loaded table replaces h only after every entry has been read; on a truncated
-                // or malformed file the caught exception leaves the existing table untouched.
-                h = loaded;
+                // The loaded table replaces wods only after every entry has been read; on a
+                // truncated or malformed file the caught exception leaves the existing table untouched.
+                wods = loaded;
             } catch (IOException) {
             } catch (FormatException) {
             } finally {
@@ -148,13 +148,13 @@ public class main_wod : MonoBehaviour {
 
         RectTransform rt = contenedor_menu.GetComponent<RectTransform>();
         // 160 per saved workout plus margin; e.g. 3 entries give 580, raised to the 960 minimum.
-        int height = h.Count * 160+100;
+        int height = wods.Count * 160+100;
         if (height < 960) { height = 960; }
         rt.sizeDelta = new Vector2(915, height);
 
-        string[] ordenados = new string[h.Count];
+        string[] ordenados = new string[wods.Count];
         int z = 0;
-        foreach (DictionaryEntry de in h) {
+        foreach (DictionaryEntry de in wods) {
             ordenados[z] = de.Key.ToString();
             z++;
         }
@@ -222,12 +222,12 @@ public class main_wod : MonoBehaviour {
         go.transform.localPosition = new Vector3(newX, newY, 0f);
         go.transform.localScale = new Vector3(0.8192706f, 0.8192706f, 0.8192706f);
     }
-    private void posicionar_boton2(GameObject go, int i, int le) {
+    private void posicionar_boton2(GameObject go, int i, int total) {
         int module = i % 3;
         int newX = 0;
         // The last item is placed differently: alone in its row it is centred at 0, and as the
         // second of two it sits at 0 beside the one at -600.
-        if (i == (le-1)) {
+        if (i == (total-1)) {
             if (module == 0) {
                 newX = 0;
             } else if (module == 1) {

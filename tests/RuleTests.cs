@@ -114,13 +114,13 @@ public class WodRules : AppTest
         Run("click " + list + "b-workout0", "click canvas_menu/wod/b_guardar_wod", "click " + list + "b-workout0/falsete",
             "click " + list + "b-workout2", "click canvas_menu/wod/b_guardar_wod");
         var wod = Get<main_wod>("canvas_menu/wod");
-        Assert.Equal("Push-ups", Assert.Single(wod.h.Values.Cast<string>()));
+        Assert.Equal("Push-ups", Assert.Single(wod.wods.Values.Cast<string>()));
         Assert.Equal(1, Scene.Find("canvas_menu/wod/contenedor_menu").transform.childCount);
 
         var file = Path.Combine(dir, "wod.txt");
         File.WriteAllBytes(file, File.ReadAllBytes(file)[..8]);
         wod.Load();
-        Assert.Equal("Push-ups", Assert.Single(wod.h.Values.Cast<string>()));
+        Assert.Equal("Push-ups", Assert.Single(wod.wods.Values.Cast<string>()));
     }
 }
 
