@@ -380,12 +380,6 @@ public class main_cronometro : MonoBehaviour {
 		if (timerOn)
 		{
 			pause();
-			
-			// The screen stays awake only while the timer runs.
-			Screen.sleepTimeout = SleepTimeout.SystemSetting;
-
-
-			ui_text_estado2.text = script_idioma.obj_lang ["crono_estado_pausa"].str;
 		}
 		else
 		{
@@ -418,6 +412,7 @@ public class main_cronometro : MonoBehaviour {
 		//audio parado
 		audio.Pause ();
 
+		// The screen stays awake only while the timer runs.
 		Screen.sleepTimeout = SleepTimeout.SystemSetting;
 		ui_text_estado2.text = script_idioma.obj_lang ["crono_estado_pausa"].str;
 
